@@ -32,7 +32,7 @@ namespace MumbleClientGUI
         }
     }
 
-    // 1. Codec "Falso" para passar pelo Handshake
+    // Codec "Falso" para passar pelo Handshake
     public class DummyCodec : IVoiceCodec
     {
         public byte[] Decode(byte[] encodedData) => new byte[0];
@@ -41,7 +41,7 @@ namespace MumbleClientGUI
         public void Destroy() { }
     }
 
-    // 2. O Protocolo que faz a leitura na Mão
+    // O Protocolo que faz a leitura na Mão
     public class MeuProtocoloMumble : MumbleSharp.BasicMumbleProtocol
     {
         // Funcao para repassar a voz de cada usuário para dentro do programa
